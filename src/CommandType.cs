@@ -1,0 +1,12 @@
+/// <summary>
+/// What an EnemyController command does.
+/// </summary>
+public enum CommandType
+{
+    Wait,
+    BuildProject,
+    BuildUnit,
+    BuildColony,
+    AttackNearest,
+    BuildArmy
+}
