@@ -37,7 +37,7 @@ public static class Program
     }
 
     /// <summary>
-    /// Runs one command for at least two frames and returns the screen after it.
+    /// Runs one command and returns the screen after it.
     /// </summary>
     public static string Run(string line)
     {
