@@ -39,7 +39,7 @@ namespace UnityEngine
                 Load();
             }
 
-            var behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            var behaviours = Behaviours();
             foreach (var behaviour in behaviours.Where(b => !b.started && Live(b)))
             {
                 behaviour.started = true;
@@ -54,6 +54,8 @@ namespace UnityEngine
             Input.mouseButtonDown = -1;
             Input.keyDown = KeyCode.None;
         }
+
+        private static List<MonoBehaviour> Behaviours() => objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
 
         private static bool Live(MonoBehaviour behaviour) => !behaviour.destroyed && behaviour.gameObject.activeSelf;
 
@@ -72,7 +74,7 @@ namespace UnityEngine
                 settingUp = false;
             }
 
-            foreach (var behaviour in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList())
+            foreach (var behaviour in Behaviours())
             {
                 behaviour.Wake();
             }

@@ -76,7 +76,7 @@ namespace UnityEngine
                 map[component] = copy.Add((Component)Activator.CreateInstance(component.GetType(), true));
             }
 
-            foreach (var pair in map.ToList())
+            foreach (var pair in map)
             {
                 CopyFields(pair.Key, pair.Value, map);
             }
