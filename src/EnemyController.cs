@@ -165,7 +165,8 @@ public sealed class EnemyController : MonoBehaviour
                         }
                         else
                         {
-                            var point = FindNearestPoint(mainBase.transform.position);
+                            var position = mainBase.transform.position;
+                            var point = FindNearestPoint(position);
                             if (point == null)
                             {
                                 Debug.LogError("Can't build outpost - no clear points");
@@ -173,11 +174,12 @@ public sealed class EnemyController : MonoBehaviour
                             }
                             else
                             {
-                                // The outpost assembler spawns at the main base when the project
-                                // finishes and is sent to the free control point chosen now.
+                                // The outpost assembler spawns where the main base stands now once
+                                // the project finishes, and is sent to the free control point chosen
+                                // now.
                                 var project = new BuildProject(blueprint.BuildTime, blueprint.ID, blueprint.ID, readyPtoject =>
                                 {
-                                    unitsFactory.CreateOutpostAssembler(faction, mainBase.transform.position, point);
+                                    unitsFactory.CreateOutpostAssembler(faction, position, point);
                                 });
                                 faction.BuildProject(project, blueprint.Cost);
                                 count--;

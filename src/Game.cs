@@ -283,8 +283,8 @@ public sealed class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The resulting outpost assembler starts at the player's first base; the project is dropped
-    /// silently if resources fall short.
+    /// The resulting outpost assembler starts where the player's first base stands now, even if it
+    /// falls meanwhile; the project is dropped silently if resources fall short.
     /// </summary>
     private void TryBuildOutpost(ProjectBlueprint blueprint, ControlPoint point)
     {
@@ -296,9 +296,10 @@ public sealed class Game : MonoBehaviour
             return;
         }
         
+        var position = mainBase.transform.position;
         var project = new BuildProject(blueprint.BuildTime, blueprint.ID, blueprint.ID, readyPtoject =>
         {
-            unitsFactory.CreateOutpostAssembler(faction, mainBase.transform.position, point);
+            unitsFactory.CreateOutpostAssembler(faction, position, point);
         });
         faction.BuildProject(project, blueprint.Cost);
     }

@@ -118,6 +118,13 @@ public class GameTests
         Assert.Contains("Outpost (-4.0, 0.0, 4.0)", screen);
         Assert.DoesNotContain("Outpost Assembler", screen);
         Assert.Equal(0, Point("Point A").Base.FactionId);
+
+        // The assembler still comes once the base it starts at has fallen.
+        Program.Run("click 4 -2");
+        Program.Run("button Outpost");
+        Object.Destroy(MainBase(0).gameObject);
+        Program.Run("wait 11");
+        Assert.Contains(Object.FindObjectsOfType<OutpostAssemblyUnit>(), unit => unit.Faction.ID == 0);
     }
 
     [Fact]

@@ -190,7 +190,10 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
-        public Transform transform => gameObject.transform;
+        /// <summary>
+        /// As in the engine, a destroyed component's transform can no longer be read.
+        /// </summary>
+        public Transform transform => destroyed ? throw new NullReferenceException("The " + GetType().Name + " has been destroyed") : gameObject.transform;
 
         public override string name
         {
