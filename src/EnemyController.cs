@@ -248,10 +248,15 @@ public sealed class EnemyController : MonoBehaviour
 
             case CommandType.AttackNearest:
                 // Moves the army to stop 1.5 units short of the target on its own side.
+                // With no army left, it only waits.
                 var origin = FindRandomArmy();
-                Vector3 target = findNearestEnemy(origin.transform.position);
-                var direction = (origin.transform.position - target).normalized;
-                origin.MoveTo(target + direction * 1.5f);
+                if (origin != null)
+                {
+                    Vector3 target = findNearestEnemy(origin.transform.position);
+                    var direction = (origin.transform.position - target).normalized;
+                    origin.MoveTo(target + direction * 1.5f);
+                }
+
                 timer = 1f;
                 break;
 

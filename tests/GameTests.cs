@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -312,5 +313,21 @@ public class GameTests
         Assert.Equal(new[] { "Tank", "Outpost", "Army" }, projects.Take(3));
         Assert.True(projects.Skip(3).Count() >= 3);
         Assert.All(projects.Skip(3), id => Assert.Equal("Tank", id));
+
+        // With no army left, the attack command writes no error and the list goes on.
+        Object.FindObjectsOfType<Officer>().Where(o => o.FactionId == 1).ToList().ForEach(o => Object.Destroy(o.gameObject));
+        var standardError = Console.Error;
+        var errors = new StringWriter();
+        Console.SetError(errors);
+        try
+        {
+            Program.Run("wait 5");
+        }
+        finally
+        {
+            Console.SetError(standardError);
+        }
+
+        Assert.DoesNotContain("Exception", errors.ToString());
     }
 }
