@@ -117,8 +117,9 @@ public sealed class EnemyController : MonoBehaviour
                 }
                 else if (faction.ResourceUnitCount > blueprint.Cost)
                 {
-                    // Always uses the first base in the faction's list.
-                    faction.Bases[0].StartProject(blueprint);
+                    // Always uses the first base in the faction's list; with none left, the copy is
+                    // skipped.
+                    faction.Bases.FirstOrDefault()?.StartProject(blueprint);
                     count--;
                 }
                 break;
