@@ -131,7 +131,7 @@ public sealed class EnemyController : MonoBehaviour
                 }
                 else if (faction.ResourceUnitCount > blueprint.Cost)
                 {
-                    var officer = FindRandomArmy();
+                    var officer = FindFirstArmy();
                     if (officer != null)
                     {
                         officer.StartProject(blueprint);
@@ -178,7 +178,7 @@ public sealed class EnemyController : MonoBehaviour
                                 // The outpost assembler spawns where the main base stands now once
                                 // the project finishes, and is sent to the free control point chosen
                                 // now.
-                                var project = new BuildProject(blueprint.BuildTime, blueprint.ID, blueprint.ID, readyPtoject =>
+                                var project = new BuildProject(blueprint.BuildTime, blueprint.ID, blueprint.ID, readyProject =>
                                 {
                                     unitsFactory.CreateOutpostAssembler(faction, position, point);
                                 });
@@ -208,9 +208,9 @@ public sealed class EnemyController : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the first officer of this faction that the scene search returns, not a random one.
+    /// Takes the first officer of this faction that the scene search returns.
     /// </summary>
-    private Officer FindRandomArmy()
+    private Officer FindFirstArmy()
     {
         return FindObjectsOfType<Officer>()
             .ToList()
@@ -250,10 +250,10 @@ public sealed class EnemyController : MonoBehaviour
             case CommandType.AttackNearest:
                 // Moves the army to stop 1.5 units short of the target on its own side.
                 // With no army left, it only waits.
-                var origin = FindRandomArmy();
+                var origin = FindFirstArmy();
                 if (origin != null)
                 {
-                    Vector3 target = findNearestEnemy(origin.transform.position);
+                    Vector3 target = FindNearestEnemy(origin.transform.position);
                     var direction = (origin.transform.position - target).normalized;
                     origin.MoveTo(target + direction * 1.5f);
                 }
@@ -270,7 +270,7 @@ public sealed class EnemyController : MonoBehaviour
     /// Prefers the nearest enemy officer, then the nearest enemy base, and falls back to the world
     /// origin when neither exists.
     /// </summary>
-    private Vector3 findNearestEnemy(Vector3 position)
+    private Vector3 FindNearestEnemy(Vector3 position)
     {
         var units = FindObjectsOfType<Officer>().ToList()
             .Where(o => o.FactionId != faction.ID)
