@@ -87,11 +87,11 @@ public sealed class Game : MonoBehaviour
         enemyController.Init(enemy);
     }
 
-    private void BuildDefaultSet(Faction playerFaction, ControlPoint startPoint, Vector3 armyTarget)
+    private void BuildDefaultSet(Faction faction, ControlPoint startPoint, Vector3 armyTarget)
     {
-        playerFaction.AddResources(defaultResources);
-        unitsFactory.CreateMainBase(playerFaction, startPoint);
-        var army = unitsFactory.CreateArmy(playerFaction, startPoint.transform.position);
+        faction.AddResources(defaultResources);
+        unitsFactory.CreateMainBase(faction, startPoint);
+        var army = unitsFactory.CreateArmy(faction, startPoint.transform.position);
         army.MoveTo(armyTarget);
     }
 
@@ -225,10 +225,10 @@ public sealed class Game : MonoBehaviour
 
     private void TryMoveArmy(Vector3 mousePosition)
     {
-        Ray cursorR = controlCamera.ScreenPointToRay(mousePosition);
-        if (floor.Raycast(cursorR, out var posFloor))
+        Ray cursorRay = controlCamera.ScreenPointToRay(mousePosition);
+        if (floor.Raycast(cursorRay, out var distance))
         {
-            var hitPos = cursorR.GetPoint(posFloor);
+            var hitPos = cursorRay.GetPoint(distance);
             selection.MoveTo(hitPos);
         }
     }
@@ -297,7 +297,7 @@ public sealed class Game : MonoBehaviour
         }
         
         var position = mainBase.transform.position;
-        var project = new BuildProject(blueprint.BuildTime, blueprint.ID, blueprint.ID, readyPtoject =>
+        var project = new BuildProject(blueprint.BuildTime, blueprint.ID, blueprint.ID, readyProject =>
         {
             unitsFactory.CreateOutpostAssembler(faction, position, point);
         });
