@@ -28,10 +28,10 @@ public sealed class FireRangeView : MonoBehaviour
 
     private Mesh RegenerateMesh(float minRange, float maxRange, float pointsPerUnit)
     {
-        var fullRorationHeight = maxRange * 2f * Mathf.PI;
+        var circumference = maxRange * 2f * Mathf.PI;
         // Point count follows the outer circumference, with at least 6; e.g. maxRange 2 and 10
         // points per unit give ceil(4π·10) = 126 points.
-        var optimalPointCount = Mathf.Max(6, Mathf.CeilToInt(fullRorationHeight * pointsPerUnit));
+        var optimalPointCount = Mathf.Max(6, Mathf.CeilToInt(circumference * pointsPerUnit));
 
         var points = new Vector3[optimalPointCount];
 
