@@ -33,13 +33,13 @@ public sealed class OutpostAssemblyUnit : MonoBehaviour
 
     private void ProcessMove()
     {
-        var dist = targetPoint.transform.position - transform.position;
+        var delta = targetPoint.transform.position - transform.position;
         // Step this frame, e.g. speed 1 at 0.02 s gives 0.02 units.
-        var normalizedDist = speed * Time.deltaTime;
+        var step = speed * Time.deltaTime;
 
         // Squared lengths skip a square root; once closer than one frame's step, the unit snaps
         // onto the point instead of overshooting.
-        if(dist.sqrMagnitude < normalizedDist * normalizedDist)
+        if(delta.sqrMagnitude < step * step)
         {
             transform.position = targetPoint.transform.position;
 
@@ -54,9 +54,9 @@ public sealed class OutpostAssemblyUnit : MonoBehaviour
         }
         else
         {
-            transform.position += dist.normalized * normalizedDist;
+            transform.position += delta.normalized * step;
             // Facing uses only x and z, ignoring height.
-            float angle = Utils.GetAngle(new Vector2(dist.x, dist.z));
+            float angle = Utils.GetAngle(new Vector2(delta.x, delta.z));
             army.SetAngle(angle);
         }
     }
